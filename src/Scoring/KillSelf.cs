@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class KillSelf : MonoBehaviour
+{
+
+    // Use this for initialization
+    void Start()
+    {
+        Destroy(gameObject, 5f);
+    }
+}
