@@ -114,9 +114,10 @@ namespace UnityEngine
 		public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction, float distance)
 		{
 			var hit = new RaycastHit2D();
+			direction /= direction.magnitude;
 			foreach (var collider in Colliders())
 			{
-				var t = collider.Cast(origin, direction / direction.magnitude);
+				var t = collider.Cast(origin, direction);
 				if (t <= distance)
 				{
 					distance = t;
