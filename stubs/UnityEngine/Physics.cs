@@ -142,9 +142,10 @@ namespace UnityEngine
 				for (var j = i + 1; j < colliders.Length; j++)
 				{
 					Collider2D a = colliders[i], b = colliders[j];
-					if (!a.GetComponent<Rigidbody2D>())
-						(a, b) = (b, a);
-					if (a.GetComponent<Rigidbody2D>() && a is CircleCollider2D ball && Touch(ball, b, out var point))
+					var body = a.GetComponent<Rigidbody2D>();
+					if (!body)
+						(a, b, body) = (b, a, b.GetComponent<Rigidbody2D>());
+					if (body && a is CircleCollider2D ball && Touch(ball, body, b, out var point))
 						now[(a, b)] = point;
 				}
 			foreach (var contact in now)
@@ -161,14 +162,14 @@ namespace UnityEngine
 		}
 
 		// Pushes the ball out of the other collider, takes away the speed into it and, against a fixed one, rubs.
-		static bool Touch(CircleCollider2D ball, Collider2D other, out Vector2 point)
+		static bool Touch(CircleCollider2D ball, Rigidbody2D body, Collider2D other, out Vector2 point)
 		{
 			Vector2 p = ball.transform.position;
 			var depth = other.Depth(p, ball.radius, out var n);
 			point = p - n * ball.radius;
 			if (depth < -contactOffset)
 				return false;
-			Rigidbody2D body = ball.GetComponent<Rigidbody2D>(), rb = other.GetComponent<Rigidbody2D>();
+			var rb = other.GetComponent<Rigidbody2D>();
 			float ia = 1 / body.mass, ib = rb ? 1 / rb.mass : 0, share = ia / (ia + ib);
 			var push = n * MathF.Max(depth, 0);
 			body.transform.position += (Vector3)(push * share);
