@@ -111,9 +111,6 @@ public class AI : MonoBehaviour
 				}
 				
 				rotLerp += Time.deltaTime * 4;
-
-				rotLerp2 = 0;
-				startRot2 = pointer.transform.rotation;
 			}
 		}
 

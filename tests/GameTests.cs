@@ -94,7 +94,7 @@ public class GameTests
 	}
 
 	[Fact]
-	public void AIHeadsForTheNearestBallJumpsWhenItIsAboveAndDashesWhenClose()
+	public void AIHeadsForTheNearestBallJumpsWhenItIsAboveAndDashesAtItWhenClose()
 	{
 		Begin(("Red", 10), ("Green", 20), ("Blue", 28));
 		Arena.Play("5.5");
@@ -103,10 +103,10 @@ public class GameTests
 		Assert.True(Body("Green").velocity.x > 0);
 		Assert.True(Body("Green").velocity.y > 5);
 
-		Place("Blue", 25, .5f, 0, 0);
+		Place("Blue", 14, .5f, 0, 0);
 		Place("Green", 20, .5f, 0, 0);
 		Arena.Play("0.02");
-		Assert.True(Body("Green").velocity.magnitude > 20);
+		Assert.True(Body("Green").velocity.x < -20);
 	}
 
 	[Fact]
